@@ -1,0 +1,6 @@
+namespace NoRegrets
+{
+    internal partial class _database
+    {
+    }
+}
