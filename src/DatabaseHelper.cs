@@ -299,7 +299,7 @@ namespace NoRegrets
         {
             string query = $"SELECT ValueChoice FROM ValuesEntry";
 
-           var result = await _database.QueryAsync<int>(query);
+           var result = await _database.QueryScalarsAsync<int>(query);
 
             foreach (var item in result)
             {
@@ -377,6 +377,7 @@ namespace NoRegrets
                 // Uses the path the connection was opened with, not the settable DatabasePath
                 // property.
                 string path = _database.DatabasePath;
+                await _database.CloseAsync(); // The next call opens the new file
 
                 if (File.Exists(path))
                 {

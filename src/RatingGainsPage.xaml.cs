@@ -27,7 +27,7 @@ namespace NoRegrets
                 var decisionEntry = await App.Database.GetDecisionAsync();
 
                 if (decisionEntry != null)
-                    DecisionLabel.Text = decisionEntry.Text;
+                    DecisionLabel.Text = decisionEntry.Decision;
                 else
                     DecisionLabel.Text = "No decision found.";
             }

@@ -58,9 +58,9 @@ namespace NoRegrets
         {
             if (sender is RadioButton radioButton)
             {
-                if (radioButton.IsChecked)
+                if (radioButton.IsChecked && int.TryParse(radioButton.GroupName, out int lossId))
                 {
-                    _selectedValue = GetRatingValue(radioButton.Content.ToString());
+                    _selectedValue[lossId] = GetRatingFromLabel(radioButton.Content.ToString());
                 }
             }
         }

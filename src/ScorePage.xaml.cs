@@ -59,7 +59,9 @@ public partial class ScorePage : ContentPage
         Process.GetCurrentProcess().CloseMainWindow();
         // FinishAffinity closes this activity and those below it in its task. The null check skips
         // this when no activity is current.
+#if ANDROID
         Platform.CurrentActivity?.FinishAffinity();  // If on Android
+#endif
     }
 
     public void ClearTables()

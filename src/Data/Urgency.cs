@@ -15,4 +15,20 @@ namespace NoRegrets.Data
         /// </summary>
         public int selectedUrgency { get; set; }
     }
+
+    /// <summary>
+    /// One row per urgency choice from UrgencyPage; SelectedUrgency runs 0 Not Urgent to 3 Very
+    /// Urgent.
+    /// </summary>
+    public class UrgencyEntry
+    {
+        [SQLite.PrimaryKey, SQLite.AutoIncrement]
+        public int Id { get; set; } // Primary Key
+
+        public int SelectedUrgency { get; set; }
+        public string? NotUrgent { get; set; }
+        public string? SomewhatUrgent { get; set; }
+        public string? Urgent { get; set; }
+        public string? VeryUrgent { get; set; }
+    }
 }

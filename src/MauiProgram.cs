@@ -1,0 +1,14 @@
+namespace NoRegrets;
+
+/// <summary>
+/// The platform starts the app through CreateMauiApp.
+/// </summary>
+public static class MauiProgram
+{
+    public static MauiApp CreateMauiApp()
+    {
+        var builder = MauiApp.CreateBuilder();
+        builder.UseMauiApp<App>();
+        return builder.Build();
+    }
+}
