@@ -39,13 +39,21 @@ public partial class AlternativesPage : ContentPage
             Alternative4 = AlternativeEntry4.Text
         };
 
-        // Save data to the database
-        await App.Database.SaveEntryAsync(alternativesEntry);
+        try
+        {
+            // Save data to the database
+            await App.Database.SaveEntryAsync(alternativesEntry);
 
-        // Log the saved data
-        Console.WriteLine($"✅ Saved Alternatives: {alternativesEntry.Alternative1}, {alternativesEntry.Alternative2}, {alternativesEntry.Alternative3}, {alternativesEntry.Alternative4}");
+            // Log the saved data
+            Console.WriteLine($"✅ Saved Alternatives: {alternativesEntry.Alternative1}, {alternativesEntry.Alternative2}, {alternativesEntry.Alternative3}, {alternativesEntry.Alternative4}");
 
-        // Navigate to the next page (UrgencyPage)
-        await Navigation.PushAsync(new UrgencyPage());
+            // Navigate to the next page (UrgencyPage)
+            await Navigation.PushAsync(new UrgencyPage());
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine("❌ Error saving alternatives: " + ex.Message);
+            await DisplayAlert("Error", "Something went wrong saving the alternatives.", "OK");
+        }
     }
 }

@@ -124,7 +124,7 @@ namespace NoRegrets
         /// <returns></returns>
         public async Task<DecisionEntry?> GetDecisionAsync()
         {
-            // An error and an empty table both give null, so callers cannot tell them apart.
+            // An empty table gives null; an error is thrown on to the caller.
             try
             {  
                 return await _database.Table<DecisionEntry>().FirstOrDefaultAsync();
@@ -132,7 +132,7 @@ namespace NoRegrets
             catch (Exception)
             {
                 
-                return null;
+                throw;
             }
         }
         /// <summary>

@@ -31,7 +31,15 @@ public partial class GainsPage : ContentPage
         };
         // Navigation waits for the save, so the losses page opens only after all four gains are
         // stored.
-        await App.Database.SaveGainsAsync(entry);
-        await Navigation.PushAsync(new LossesPage());
+        try
+        {
+            await App.Database.SaveGainsAsync(entry);
+            await Navigation.PushAsync(new LossesPage());
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine("❌ Error saving gains: " + ex.Message);
+            await DisplayAlert("Error", "Something went wrong saving the gains.", "OK");
+        }
     }
 }

@@ -29,7 +29,15 @@ public partial class LossesPage : ContentPage
             Loss3 = LossEntry3.Text,
             Loss4 = LossEntry4.Text
         };
-        await App.Database.SaveLossesAsync(entry);
-        await Navigation.PushAsync(new AlternativesPage());
+        try
+        {
+            await App.Database.SaveLossesAsync(entry);
+            await Navigation.PushAsync(new AlternativesPage());
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine("❌ Error saving losses: " + ex.Message);
+            await DisplayAlert("Error", "Something went wrong saving the losses.", "OK");
+        }
     }
 }

@@ -32,7 +32,7 @@ namespace NoRegrets
         public RatingAlternativesPage(List<Data.AlternativesEntry> alternatives)
         {
             InitializeComponent();
-            DecisionLabel.Text = decision;
+            LoadDecision();
 
             if (alternatives == null || alternatives.Count == 0)
             {
@@ -60,6 +60,19 @@ namespace NoRegrets
             BindingContext = this; // Set Binding Context
 
             Console.WriteLine($"✅ Alternatives received: {alternatives.Count}");
+        }
+
+        private async void LoadDecision()
+        {
+            try
+            {
+                decision = (await App.Database.GetDecisionAsync())?.Decision;
+                DecisionLabel.Text = decision;
+            }
+            catch (Exception)
+            {
+                DecisionLabel.Text = "Error loading decision.";
+            }
         }
 
         private async void LoadAlternativesData()
@@ -159,13 +172,14 @@ namespace NoRegrets
 
                 await App.Database.SaveRatingAlternativesAsync(ratingAlternativesEntry); // Save to DB
                     // Navigation runs only after the save finishes. A failure in either step is
-                    // shown only through the label text.
+                    // shown in an alert.
                     await Navigation.PushAsync(new ValuesPage()); // Move to next page
 
             }
             catch (Exception ex)
             {
-                DecisionLabel.Text = "Error loading decision.";
+                Console.WriteLine($"❌ Error saving ratings: {ex.Message}");
+                await DisplayAlert("Error", "Something went wrong while saving ratings.", "OK");
             }
         }
 

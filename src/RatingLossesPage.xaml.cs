@@ -211,12 +211,14 @@ namespace NoRegrets
                 }
                 catch (Exception ex)
                 {
-                    return;
+                    Console.WriteLine($"❌ Error opening alternatives: {ex.Message}");
+                    await DisplayAlert("Error", "Something went wrong while opening the alternatives.", "OK");
                 }
             }
             catch (Exception ex)
             {
-                return;
+                Console.WriteLine($"❌ Error saving ratings: {ex.Message}");
+                await DisplayAlert("Error", "Something went wrong while saving ratings.", "OK");
             }
         }
 

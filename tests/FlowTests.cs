@@ -52,6 +52,24 @@ public class FlowTests
         return _output.ToString();
     }
 
+    /// <summary>
+    /// Drops the table, as a broken database file would lose it, runs the steps, and then makes
+    /// the database anew for the next test.
+    /// </summary>
+    private static async Task WithoutTable(string table, Action steps)
+    {
+        using (var db = new SQLite.SQLiteConnection(App.Database.DatabasePath))
+            db.Execute($"DROP TABLE {table}");
+        try
+        {
+            steps();
+        }
+        finally
+        {
+            await App.Database.ResetDatabaseAsync();
+        }
+    }
+
     [Fact]
     public async Task Start_ShowsMainPage_LeadingToDecisionPage_WithTablesOfAnEarlierRunEmptied()
     {
@@ -91,6 +109,17 @@ public class FlowTests
         Assert.IsType<LossesPage>(phone.TopPage);
         var gains = Assert.Single(await App.Database.GetGainsAsync());
         Assert.Equal(new[] { "New job", "Better pay", "Bigger flat", "New friends" }, new[] { gains.Gain1, gains.Gain2, gains.Gain3, gains.Gain4 });
+    }
+
+    [Fact]
+    public async Task GainsPage_ShowsAnError_WhenTheSaveFails()
+    {
+        var phone = WalkThrough(2);
+        await WithoutTable("GainsEntry", () =>
+        {
+            Assert.Contains("! Error: Something went wrong saving the gains. [OK]", Type(phone, Pages[2]));
+            Assert.IsType<GainsPage>(phone.TopPage);
+        });
     }
 
     [Fact]
@@ -163,10 +192,22 @@ public class FlowTests
     }
 
     [Fact]
-    public async Task RatingAlternativesPage_RefusesAMissingRating_ThenSavesEach()
+    public async Task RatingLossesPage_ShowsAnError_WhenLoadingTheAlternativesOrSavingFails()
+    {
+        var phone = WalkThrough(7);
+        await WithoutTable("AlternativesEntry", () =>
+            Assert.Contains("! Error: Something went wrong while opening the alternatives. [OK]", Type(phone, Pages[7])));
+        await WithoutTable("RatingLossesEntry", () =>
+            Assert.Contains("! Error: Something went wrong while saving ratings. [OK]", Type(phone, "21")));
+        Assert.IsType<RatingLossesPage>(phone.TopPage);
+    }
+
+    [Fact]
+    public async Task RatingAlternativesPage_ShowsTheDecision_RefusesAMissingRating_ThenSavesEach()
     {
         var phone = WalkThrough(8);
 
+        Assert.Contains($"== RatingAlternativesPage{Environment.NewLine}Move to Berlin{Environment.NewLine}", _output.ToString());
         Assert.Contains("! Error: Please select a rating for each alternative. [OK]", Type(phone, "1", "7", "13", "21"));
         Assert.IsType<RatingAlternativesPage>(phone.TopPage);
 
