@@ -84,11 +84,7 @@ namespace NoRegrets
         }
         public async Task LogTableSchemaAsync()
         {
-            var result = await _database.QueryAsync<TableInfo>("PRAGMA table_info(LossesEntry);");
-
-            foreach (var column in result)
-            {
-            }
+            await _database.QueryAsync<TableInfo>("PRAGMA table_info(LossesEntry);");
         }
         /// <summary>
         /// Saves the decision made by the user to the database as a DecisionEntry.
@@ -108,9 +104,7 @@ namespace NoRegrets
                     return 0;
                 }
 
-                int result = await _database.InsertAsync(decision);
-
-                return result;
+                return await _database.InsertAsync(decision);
             }
             catch (Exception ex)
             {
@@ -157,7 +151,6 @@ namespace NoRegrets
         /// <returns></returns>
         public async Task<List<AlternativesEntry>> GetAlternativesAsync()
         {
-            await _database.Table<AlternativesEntry>().ToListAsync();
             return await _database.Table<AlternativesEntry>().ToListAsync();
         }
         /// <summary>
@@ -205,7 +198,6 @@ namespace NoRegrets
         /// <returns></returns>
         public async Task<List<GainsEntry>> GetGainsAsync()
         {
-            await _database.Table<GainsEntry>().ToListAsync();
             return await _database.Table<GainsEntry>().ToListAsync();
         }
         /// <summary>
@@ -252,14 +244,7 @@ namespace NoRegrets
         public async Task<List<ValuesEntry>> GetAllValuesEntriesRawAsync()
         {
             string query = $"SELECT * FROM ValuesEntry";
-            var result = await _database.QueryAsync<ValuesEntry>(query);
-
-            foreach (var item in result)
-            {
-                
-            }
-
-            return result;
+            return await _database.QueryAsync<ValuesEntry>(query);
         }
         /// <summary>
         /// Saves a values entry to the database.
@@ -299,14 +284,7 @@ namespace NoRegrets
         {
             string query = $"SELECT ValueChoice FROM ValuesEntry";
 
-           var result = await _database.QueryScalarsAsync<int>(query);
-
-            foreach (var item in result)
-            {
-                
-            }
-
-            return result;
+            return await _database.QueryScalarsAsync<int>(query);
         }
         /// <summary>
         /// Inserts a value choice into the ValuesEntry table.
@@ -318,11 +296,7 @@ namespace NoRegrets
             string query = "INSERT INTO ValuesEntry (ValueChoice) VALUES (?)";
 
             // Execute the query
-            var rowsAffected = await _database.ExecuteAsync(query, valueChoice);
-
-            await _database.Table<ValuesEntry>().OrderByDescending(e => e.Id).FirstOrDefaultAsync();
-
-            return rowsAffected;
+            return await _database.ExecuteAsync(query, valueChoice);
         }
         /// <summary>
         /// Saves an urgency entry to the database.
@@ -398,9 +372,7 @@ namespace NoRegrets
         /// <returns></returns>
         public async Task<List<RatingAlternativesEntry>> GetAllRatingAlternativesAsync()
         {
-            var result = await _database.Table<RatingAlternativesEntry>().ToListAsync();
-
-            return result; 
+            return await _database.Table<RatingAlternativesEntry>().ToListAsync();
         }
 
         /// <summary>
@@ -409,9 +381,7 @@ namespace NoRegrets
         /// <returns></returns>
         public async Task<List<RatingGainsEntry>> GetAllRatingGainsAsync()
         {
-            var result = await _database.Table<RatingGainsEntry>().ToListAsync();
-
-            return result;
+            return await _database.Table<RatingGainsEntry>().ToListAsync();
         }
 
         /// <summary>
@@ -420,13 +390,7 @@ namespace NoRegrets
         /// <returns></returns>
         public async Task<List<RatingAlternativesEntry>> GetRatingAlternativesAsync()
         {
-            var result2 = await _database.Table<RatingAlternativesEntry>().ToListAsync();
-
-            
-            foreach (var item in result2)
-            {
-            }
-            return result2;
+            return await _database.Table<RatingAlternativesEntry>().ToListAsync();
         }
         /// <summary>
         /// Retrieves the rating alternatives entry from the database.
@@ -449,14 +413,7 @@ namespace NoRegrets
         public async Task<List<ValuesEntry>> GetAllValuesEntriesAsync() 
         {
             string query = $"SELECT * FROM ValuesEntry";
-            var result = await _database.QueryAsync<ValuesEntry>(query);
-
-            foreach (var item in result)
-            {
-                
-            }
-            return result;
-
+            return await _database.QueryAsync<ValuesEntry>(query);
         }
         /// <summary>
         /// Calculates the total score based on the ratings and urgency entries.
@@ -476,10 +433,6 @@ namespace NoRegrets
                 await _database.Table<UrgencyEntry>().ToListAsync();
             List<ValuesEntry> valuesEntries = await GetAllValuesEntriesAsync();
 
-            foreach (var item in valuesEntries)
-            {
-                
-            }
             // Sum up the ratings from all entries
             int alternativeSum = ratingAlternativesEntries.Sum(entry =>
                 entry.AlternativeRating1 + entry.AlternativeRating2 + entry.AlternativeRating3 + entry.AlternativeRating4);

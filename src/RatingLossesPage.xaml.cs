@@ -193,7 +193,7 @@ namespace NoRegrets
 
                 // The ratings are saved before alternatives are checked, so they stay stored even
                 // when the next step stops at an alert.
-                var ratinglossresult = await App.Database.SaveRatingLossesAsync(ratingLossesEntry);
+                await App.Database.SaveRatingLossesAsync(ratingLossesEntry);
 
                 // Load existing alternatives
                 try
