@@ -119,15 +119,7 @@ namespace NoRegrets
         public async Task<DecisionEntry?> GetDecisionAsync()
         {
             // An empty table gives null; an error is thrown on to the caller.
-            try
-            {  
-                return await _database.Table<DecisionEntry>().FirstOrDefaultAsync();
-            }
-            catch (Exception)
-            {
-                
-                throw;
-            }
+            return await _database.Table<DecisionEntry>().FirstOrDefaultAsync();
         }
         /// <summary>
         /// Saves an alternative entry to the database.
